@@ -1,0 +1,7 @@
+namespace SRDebugger
+{
+    /// <summary>
+    /// The flag tells whether the action succeeded.
+    /// </summary>
+    public delegate void ActionCompleteCallback(bool success);
+}

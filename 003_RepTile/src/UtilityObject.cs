@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace RepTile
+{
+    class UtilityObject : ScriptableObject
+    {
+    }
+}
