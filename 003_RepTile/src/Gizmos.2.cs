@@ -1,4 +1,4 @@
-using RepTile.Utility;
+using static RepTile.Utility;
 using UnityEngine;
 
 namespace RepTile
