@@ -105,7 +105,7 @@ namespace RepTile
         /// </summary>
         private void Awake()
         {
-            if(rebuildNextAwakenedMap)
+            if(RebuildNextAwakenedMap)
             if (!rebuiltSinceDeserialize)
             {
                 ReloadAndRebuild(false);

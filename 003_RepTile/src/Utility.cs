@@ -361,8 +361,9 @@ namespace RepTile
 				/// <summary>
 				/// t runs from 0 at tStartPt to 1 at tEndPt. dt_dx is how much t grows per cell
 				/// crossed on x. Example: gridSize.x = 1 and distX = 4 give dt_dx = 0.25. Starting
-				/// at x = 0.3 in cell 0 and moving +x gives t_next_x = (0 + 1 - 0.3) * 0.25 =
-				/// 0.175. On an axis with zero travel the division gives infinity, so that axis is
+				/// at x = 0.3 in cell 0 and moving +x gives t_next_x = (0 + 1 - 0.3) / 4 =
+				/// 0.175, the distance to the first face over the travel. On an axis with zero
+				/// travel the division gives infinity, so that axis is
 				/// never chosen.
 				/// </summary>
 				protected void SetUp(Vector2 gridSize, Vector3 tStartPt, Vector3 tEndPt, int3 startIndex, int3 endIndex)
@@ -392,7 +393,7 @@ namespace RepTile
 						{
 							x_increment = 1;
 							totalNum += endIndex.x - startIndex.x;
-							t_next_x = (startIndex.x * gridSize.x + gridSize.x - tStartPt.x) * dt_dx;
+							t_next_x = (startIndex.x * gridSize.x + gridSize.x - tStartPt.x) / distX;
 						}
 						else
 						{
@@ -401,7 +402,7 @@ namespace RepTile
 							// Moving in the negative direction, the first boundary is the lower
 							// face of the start cell, so the distance is measured down to
 							// startIndex * size.
-							t_next_x = (tStartPt.x - startIndex.x * gridSize.x) * dt_dx;
+							t_next_x = (tStartPt.x - startIndex.x * gridSize.x) / distX;
 						}
 					}
 					// y increment
@@ -416,13 +417,13 @@ namespace RepTile
 						{
 							y_increment = 1;
 							totalNum += endIndex.y - startIndex.y;
-							t_next_y = (startIndex.y * gridSize.y + gridSize.y - tStartPt.y) * dt_dy;
+							t_next_y = (startIndex.y * gridSize.y + gridSize.y - tStartPt.y) / distY;
 						}
 						else
 						{
 							y_increment = -1;
 							totalNum += startIndex.y - endIndex.y;
-							t_next_y = (tStartPt.y - startIndex.y * gridSize.y) * dt_dy;
+							t_next_y = (tStartPt.y - startIndex.y * gridSize.y) / distY;
 						}
 					}
 					// z increment
@@ -437,13 +438,13 @@ namespace RepTile
 						{
 							z_increment = 1;
 							totalNum += endIndex.z - startIndex.z;
-							t_next_z = (startIndex.z * gridSize.x + gridSize.x - tStartPt.z) * dt_dz;
+							t_next_z = (startIndex.z * gridSize.x + gridSize.x - tStartPt.z) / distZ;
 						}
 						else
 						{
 							z_increment = -1;
 							totalNum += startIndex.z - endIndex.z;
-							t_next_z = (tStartPt.z - startIndex.z * gridSize.x) * dt_dz;
+							t_next_z = (tStartPt.z - startIndex.z * gridSize.x) / distZ;
 						}
 					}
 				}
@@ -1702,7 +1703,7 @@ namespace RepTile
 				// Cell corner in map-local space, with z scaled by GridSize.x like x.
 				Vector3 position = new Vector3(positionIndex.x * map.GridSize.x, positionIndex.y * map.GridSize.y, positionIndex.z * map.GridSize.x);
 
-				Vector3 pivotOffset = PrefabAnchor.GetRotatedPivotOffset(anchor, flipMask, rotationFlag);
+				Vector3 pivotOffset = PrefabAnchor.GetRotatedPivotOffset(anchor, rotationFlag, flipMask);
 
 				pivotOffset = Vector3.Scale(pivotOffset, new Vector3(map.GridSize.x, map.GridSize.y, map.GridSize.x));
 
