@@ -46,6 +46,9 @@ public class Objective : MonoBehaviour
     {
         while (gameManager == null)
         	yield return null;
+
+        AssignObjectivesArray();
+        AssignObjectiveImage();
     }
 
 	/// <summary>
