@@ -37,6 +37,26 @@ namespace UnityEngine
             Resources.Reset();
         }
 
+        internal static bool loading;
+
+        /// <summary>
+        /// Builds a scene as the engine loads one: every object exists before the first Awake, then
+        /// Awake and OnEnable run on the active objects in order.
+        /// </summary>
+        public static void LoadScene(Action build)
+        {
+            loading = true;
+            try { build(); }
+            finally { loading = false; }
+            foreach (var g in Scene.ToList())
+                if (g.activeInHierarchy)
+                    foreach (var c in g.components.ToList())
+                        if (c is Behaviour b && !b.awoken) Awaken(c);
+        }
+
+        /// <summary>Host call: an object by name, active or not.</summary>
+        public static GameObject FindAny(string name) => Scene.FirstOrDefault(g => g.name == name);
+
         internal static void Record(string call)
         {
             Recorded.Add(call);
@@ -116,6 +136,7 @@ namespace UnityEngine
 
         internal static void ActivationChanged(GameObject root, bool nowActive)
         {
+            if (loading) return;
             var all = new List<GameObject>();
             GameObject.CollectObjects(root, all);
             foreach (var g in all)
@@ -309,7 +330,7 @@ namespace UnityEngine
             foreach (var s in sources)
             {
                 var copy = (GameObject)map[s];
-                if (copy.activeInHierarchy) foreach (var c in copy.components.ToList()) Awaken(c);
+                if (copy.activeInHierarchy && !loading) foreach (var c in copy.components.ToList()) Awaken(c);
             }
             return map[original];
         }

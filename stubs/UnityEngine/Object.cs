@@ -77,7 +77,13 @@ namespace UnityEngine
             components.Add(t);
             Engine.Register(this);
         }
-        // Used by the clone and by RectTransform objects, which replace the plain Transform.
+        // A RectTransform among the types replaces the plain Transform, as in the engine.
+        public GameObject(string name, params Type[] components)
+            : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform())
+        {
+            foreach (Type t in components)
+                if (t != typeof(RectTransform)) AddComponent(t);
+        }
         internal GameObject(string name, Transform t)
         {
             this.name = name;
@@ -139,7 +145,7 @@ namespace UnityEngine
         {
             c.attachedTo = this;
             components.Add(c);
-            if (activeInHierarchy) Engine.Awaken(c);
+            if (activeInHierarchy && !Engine.loading) Engine.Awaken(c);
         }
 
         public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false, true);
