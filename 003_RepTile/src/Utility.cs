@@ -380,7 +380,9 @@ namespace RepTile
 					dt_dz = gridSize.x / distZ;
 
 					//x increment and initial t value.
-					totalNum = 1;
+					// One step per cell boundary crossed: the start cell is not tested, so the
+					// walk ends in the cell that holds the end point.
+					totalNum = 0;
 					if (distX == 0)
 					{
 						x_increment = 0;
