@@ -345,7 +345,7 @@ namespace UnityEngine
                     if (t == typeof(Behaviour) && f.Name != "enabledField") continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
-            if (from is Object o) ((Object)to).name = o.name;
+            if (from is Object o && !(from is Component)) ((Object)to).name = o.name;
             return to;
         }
 
@@ -514,15 +514,18 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        // Registered assets first, then a PNG file under Resources/ beside the program, which
-        // loads as a Sprite named after the file.
+        // Registered assets first, then a placeholder file under Resources/ beside the program:
+        // a PNG loads as a Sprite and a .mat file as a Material, named after the file.
         public static Object Load(string path, Type type)
         {
             if (assets.TryGetValue(path, out var asset)) return type.IsInstanceOfType(asset) ? asset : null;
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".png");
-            if (type.IsAssignableFrom(typeof(Sprite)) && File.Exists(file))
-                return assets[path] = new Sprite { name = Path.GetFileNameWithoutExtension(file) };
-            return null;
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            Object loaded = null;
+            if (File.Exists(file + ".png")) loaded = new Sprite();
+            else if (File.Exists(file + ".mat")) loaded = new Material();
+            if (loaded == null || !type.IsInstanceOfType(loaded)) return null;
+            loaded.name = Path.GetFileName(path);
+            return assets[path] = loaded;
         }
         public static Object[] LoadAll(string path, Type type) =>
             assets.Where(a => a.Key.StartsWith(path + "/") && type.IsInstanceOfType(a.Value)).OrderBy(a => a.Key).Select(a => a.Value).ToArray();
