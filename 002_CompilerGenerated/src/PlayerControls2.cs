@@ -155,6 +155,8 @@ public class PlayerControls2 : MonoBehaviour
             {
                 moving = false;
                 StopMovementInputs();
+                // The tile reached is where a later refusal snaps back to.
+                startpos = endpos;
             }
         }
 
