@@ -169,9 +169,10 @@ public static class SceneBuilder
         // The pivot's z turn faces the detector: 0 south, 90 west, 180 north, 270 east.
         var pivot = T(Make("CharacterPivot", T(player)));
         pivot.localEulerAngles = new Vector3(270, 0, 0);
+        // A thin feeler just past the player's front: at rest it touches the next tile only.
         var detector = Make("ForwardDetector", pivot, typeof(BoxCollider), typeof(PlayerForwardDetector));
-        detector.transform.localPosition = Vector3.up;
-        Trigger(detector, 0.8f);
+        detector.transform.localPosition = Vector3.up * 0.55f;
+        Trigger(detector, 0.8f).size = new Vector3(0.8f, 0.08f, 0.8f);
         var body = T(Make("Albert01_Body", pivot));
         Make("Suit", body, typeof(MeshRenderer));
         Make("Eye", body, typeof(MeshRenderer));
@@ -282,7 +283,7 @@ public static class SceneBuilder
         {
             ["1"] = Piece("Block_L1", 1),
             ["2"] = Piece("Block_L2", 2),
-            ["#"] = Piece("Block_Rock", 99, impenetrable: true),
+            ["#"] = Piece("Block_Rock", 1, impenetrable: true),
             ["!"] = Piece("Block_Lava", 1, dangerous: true),
             ["H"] = Pickup("H"),
             ["O"] = Pickup("O"),
