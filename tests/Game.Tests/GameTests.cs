@@ -212,6 +212,8 @@ public class GameTests : IDisposable
         Pad("MoveLeft");
         Engine.Frames(10);
         Assert.Equal(0, Player.currentDrillTemperature);
+        // Facing west, the feeler reaches the tree beyond the zone, which fades.
+        Assert.True(Any("Tree01").GetComponent<FadeTreeTrigger>().leavesMaterial.GetFloat("_Transparency") < 0.5f);
     }
 
     [Fact]
@@ -242,6 +244,9 @@ public class GameTests : IDisposable
         Pad("MoveRight");
         Engine.Frames(120);
         Assert.Equal(score - 100, Manager.currentScore);
+        Any("Main Camera").transform.rotation = Quaternion.Euler(30, 0, 0);
+        Engine.Frame();
+        Assert.True(Any("Main Camera").transform.rotation == Any("3D Lightning").transform.rotation);
     }
 
     [Fact]
