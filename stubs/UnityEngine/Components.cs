@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    public class Shader : Object { }
     public class Sprite : Object { }
     public class AudioClip : Object { }
 
@@ -17,8 +16,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { color = source.color; name = source.name; }
         public void SetFloat(string property, float value) => floats[property] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0;
         public bool SetPass(int pass)
@@ -67,11 +64,10 @@ namespace UnityEngine
     {
         Material materialField;
         public bool enabled = true;
-        public Material sharedMaterial;
-        // Each renderer gets its own copy of the shared material on first use, as in the engine.
+        // Each renderer has its own material, made on first use.
         public Material material
         {
-            get => materialField ?? (materialField = sharedMaterial != null ? new Material(sharedMaterial) : new Material());
+            get => materialField ?? (materialField = new Material());
             set => materialField = value;
         }
     }
@@ -104,7 +100,7 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour { public bool isTrigger; }
     public class BoxCollider2D : Collider2D { }
-    public class Rigidbody : Component { public bool isKinematic; public bool useGravity = true; }
+    public class Rigidbody : Component { public bool isKinematic; }
     public class HingeJoint : Component { }
     public class ConstantForce : Behaviour { }
     public class Camera : Behaviour { }
@@ -121,7 +117,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) =>
             Engine.Record("AudioSource.PlayClipAtPoint " + (clip ? clip.name : "null") + " at " + position);
     }
@@ -129,7 +124,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public WrapMode wrapMode;
     }
 
     public class AnimationState
@@ -139,7 +133,6 @@ namespace UnityEngine
         public float time;
         public float speed = 1f;
         public bool enabled;
-        public WrapMode wrapMode;
         public float length => clip.length;
     }
 
@@ -152,7 +145,7 @@ namespace UnityEngine
         public WrapMode wrapMode;
         public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : null;
         public void AddClip(AnimationClip clip, string newName) =>
-            states[newName] = new AnimationState { clip = clip, name = newName, wrapMode = clip.wrapMode };
+            states[newName] = new AnimationState { clip = clip, name = newName };
         public AnimationClip GetClip(string name) => this[name]?.clip;
         public bool Play(string name)
         {
@@ -178,10 +171,9 @@ namespace UnityEngine
             {
                 if (!s.enabled) continue;
                 s.time += dt * s.speed;
-                WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
                 bool past = s.time > s.length || s.time < 0;
-                if (!past || mode == WrapMode.ClampForever) continue;
-                if (mode == WrapMode.Loop || mode == WrapMode.PingPong) s.time = Mathf.Repeat(s.time, s.length);
+                if (!past || wrapMode == WrapMode.ClampForever) continue;
+                if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong) s.time = Mathf.Repeat(s.time, s.length);
                 else Stop(s.name);
             }
         }

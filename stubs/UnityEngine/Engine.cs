@@ -173,7 +173,7 @@ namespace UnityEngine
             try
             {
                 object result = m.Invoke(c, args);
-                if (result is IEnumerator e && c is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator) && name != "StartCoroutine")
+                if (result is IEnumerator e && c is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator))
                     return StartCoroutine(mb, e);
                 return result;
             }
@@ -291,8 +291,6 @@ namespace UnityEngine
         // references into the copied hierarchy point at the copies.
         internal static Object Clone(Object original)
         {
-            if (original is ScriptableObject || original is Material || original is Mesh || original is Sprite)
-                return (Object)CopyFields(original, Activator.CreateInstance(original.GetType(), true), new Dictionary<Object, Object>());
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var sources = new List<GameObject>();
@@ -337,7 +335,7 @@ namespace UnityEngine
 
         static readonly Type[] engineBases = { typeof(Object), typeof(Component), typeof(Transform), typeof(MonoBehaviour) };
 
-        static object CopyFields(object from, object to, Dictionary<Object, Object> map)
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             for (Type t = from.GetType(); t != null && !engineBases.Contains(t); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -345,8 +343,6 @@ namespace UnityEngine
                     if (t == typeof(Behaviour) && f.Name != "enabledField") continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
-            if (from is Object o && !(from is Component)) ((Object)to).name = o.name;
-            return to;
         }
 
         static object Remap(object value, Dictionary<Object, Object> map)
@@ -462,7 +458,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message)
         {
             Engine.Errors.Add(message?.ToString());

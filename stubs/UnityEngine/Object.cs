@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { None = 0, HideInInspector = 2, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -48,8 +48,6 @@ namespace UnityEngine
             return copy;
         }
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation);
 
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -59,7 +57,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
             return (Object[])result;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
     }
 
     public sealed class GameObject : Object
@@ -117,8 +114,6 @@ namespace UnityEngine
             return false;
         }
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -187,8 +182,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => Engine.Scene.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Scene.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -202,8 +195,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => attachedTo.GetComponent(type);
         public Component GetComponent(string type) => attachedTo.GetComponent(type);
         public T[] GetComponents<T>() => attachedTo.GetComponents<T>();
-        public T GetComponentInChildren<T>() => attachedTo.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>() => attachedTo.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => attachedTo.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName) => attachedTo.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => attachedTo.SendMessage(methodName, value);
@@ -253,9 +244,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-        public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName));
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
         public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time));
         IEnumerator InvokeLater(string methodName, float time)
         {

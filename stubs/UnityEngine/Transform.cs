@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         Vector3 lp;
@@ -37,7 +35,6 @@ namespace UnityEngine
             }
             if (wasActive != gameObject.activeInHierarchy) Engine.ActivationChanged(gameObject, !wasActive);
         }
-        public Transform root => parentField == null ? this : parentField.root;
 
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
@@ -76,8 +73,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(lr) * (inParent - lp);
             return new Vector3(v.x / ls.x, v.y / ls.y, v.z / ls.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition)
@@ -85,10 +80,8 @@ namespace UnityEngine
             Vector3 d = worldPosition - position;
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, Vector3.up);
         }
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.Self ? rotation * translation : translation;
-        public void Rotate(Vector3 eulers) => localRotation = lr * Quaternion.Euler(eulers);
+        // In the object's own space, as the engine's default is.
+        public void Translate(Vector3 translation) => position += rotation * translation;
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -87,6 +87,17 @@ public class GameTests : IDisposable
         BackToPlay();
     }
 
+    // Collects both, then opens the lab with hydrogen and oxygen in the binder.
+    static void FillBinderWithWater()
+    {
+        CollectHydrogenAndOxygen();
+        Show("Panel_PeriodicTable");
+        CloseTip();
+        Engine.Frames(30);
+        AddToBinder("Hydrogen");
+        AddToBinder("Oxygen");
+    }
+
     static void TapCard(string element)
     {
         EasyTouch.Tap(Any(element));
@@ -286,12 +297,7 @@ public class GameTests : IDisposable
     [Fact]
     public void TheBinderBindsANewCompoundOnceAndRejectsOtherMixes()
     {
-        CollectHydrogenAndOxygen();
-        Show("Panel_PeriodicTable");
-        CloseTip();
-        Engine.Frames(30);
-        AddToBinder("Hydrogen");
-        AddToBinder("Oxygen");
+        FillBinderWithWater();
         Assert.Equal("H", Any("Element01").transform.Find("Text_ElementSymbol").GetComponent<TextMeshProUGUI>().text);
         Assert.True(Any("Button_Bind").activeSelf);
 
@@ -373,12 +379,7 @@ public class GameTests : IDisposable
     [Fact]
     public void ASavedGameContinuesAfterARestartAndAResetStartsOver()
     {
-        CollectHydrogenAndOxygen();
-        Show("Panel_PeriodicTable");
-        CloseTip();
-        Engine.Frames(30);
-        AddToBinder("Hydrogen");
-        AddToBinder("Oxygen");
+        FillBinderWithWater();
         Call("Game Manager", "BindElements");
         Call("Game Manager", "CloseBinderResult");
         Call("Game Manager", "Save");
