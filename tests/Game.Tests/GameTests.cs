@@ -446,4 +446,36 @@ public class GameTests : IDisposable
         Assert.True(Tutor.bind_TutorialArrow.activeSelf);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void GridMoveStepsOneGridCellTowardTheHeldAxis()
+    {
+        var mover = new GameObject("Mover").AddComponent<GridMove>();
+        Engine.Frame();
+        Input.SetKey(KeyCode.D, true);
+        Engine.Frames(3);
+        Input.SetKey(KeyCode.D, false);
+        Engine.Frames(60);
+
+        Near(Vector3.right, mover.transform.position);
+        Near(Vector3.right, mover.transform.forward);
+    }
+
+    [Fact]
+    public void ElementTutorialArrowsPointOnlyAtHydrogenAndOxygen()
+    {
+        GameObject Card(string element)
+        {
+            var card = new GameObject(element + "Card");
+            new GameObject("Arrow").transform.SetParent(card.transform, false);
+            card.AddComponent<Element>().elementName = element;
+            card.AddComponent<ElementTutorialArrow>();
+            return card;
+        }
+        GameObject oxygen = Card("Oxygen"), iron = Card("Iron");
+        Engine.Frame();
+
+        Assert.True(oxygen.transform.GetChild(0).gameObject.activeSelf);
+        Assert.False(iron.transform.GetChild(0).gameObject.activeSelf);
+    }
 }
