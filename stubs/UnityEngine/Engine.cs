@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's player loop, with Time, Input, Debug, Application, Resources,
-// Graphics and Handheld. The console host and the tests drive it: Engine.Reset, Engine.Frame,
-// Engine.Frames, Input.SetKey, Resources.Register. Rendering, sound, vibration, web links and scene
-// loading are not rebuilt: those calls are recorded as a log line and do nothing else.
+// Graphics and Handheld. The console host and the tests drive it: Engine.Reset, LoadScene, Frame,
+// Frames, FindAny and Invoke, Input.SetKey, Resources.Register. Rendering, sound, vibration, web
+// links and scene loading are not rebuilt: those calls are recorded as a log line and do nothing
+// else.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,10 +78,10 @@ namespace UnityEngine
             RunStarts();
             if (Time.timeScale > 0)
             {
-                ForEachBehaviour(b => b.started, "FixedUpdate");
+                ForEachStarted("FixedUpdate");
                 Triggers();
             }
-            ForEachBehaviour(b => b.started, "Update");
+            ForEachStarted("Update");
             foreach (var c in coroutines.ToList())
             {
                 if (c.done) continue;
@@ -88,7 +89,7 @@ namespace UnityEngine
                     Step(c);
             }
             coroutines.RemoveAll(c => c.done);
-            ForEachBehaviour(b => b.started, "LateUpdate");
+            ForEachStarted("LateUpdate");
             foreach (var a in Live<Animation>()) a.Advance(Time.deltaTime);
             foreach (var d in pendingDestroy.Where(d => d.Value <= Time.time).ToList())
             {
@@ -115,10 +116,10 @@ namespace UnityEngine
             }
         }
 
-        static void ForEachBehaviour(Func<Behaviour, bool> filter, string message)
+        static void ForEachStarted(string message)
         {
             foreach (var b in Live<MonoBehaviour>())
-                if (!b.destroyed && b.isActiveAndEnabled && filter(b)) Call(b, message);
+                if (!b.destroyed && b.isActiveAndEnabled && b.started) Call(b, message);
         }
 
         internal static void Register(GameObject g) => Scene.Add(g);
@@ -423,7 +424,7 @@ namespace UnityEngine
         }
     }
 
-    public static partial class Input
+    public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 
