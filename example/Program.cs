@@ -13,8 +13,13 @@ public static class Program
 {
     const string Help = "commands: frames N | key K N | tap NAME | call NAME METHOD [ARG] | look | quit";
 
-    public static void Main()
+    public static void Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "actionbox")
+        {
+            ActionBoxExample.Run();
+            return;
+        }
         SceneBuilder.Load();
         Engine.Frames(30);
         Console.WriteLine(Help);
