@@ -177,6 +177,15 @@ public class ActionBoxTests
         stop.bool_2 = true;
         Run(stop);
         Assert.False(animation.isPlaying);
+
+        // Eased over a second, the clip keeps advancing from where it started.
+        var eased = Act(ActionType.Animate, legacy);
+        eased.animation = clip;
+        eased.float_1 = 1;
+        eased.duration = 1;
+        Run(eased);
+        Engine.Frames(50);
+        Assert.True(animation["Spin"].time > 0.4f, $"clip time {animation["Spin"].time}");
     }
 
     [Fact]
@@ -328,16 +337,21 @@ public class ActionBoxTests
         var scale = Act(ActionType.Scale, grower);
         scale.vector3 = Vector3.one;
         scale.bool_2 = true;
+        var sized = new GameObject("Sized");
+        var size = Act(ActionType.Scale, sized);
+        size.vector3 = Vector3.one * 3;
+        size.bool_1 = true;
         var look = Act(ActionType.LookAt, watcher);
         look.string_1 = "Goal";
         var follow = Act(ActionType.Follow, follower);
         follow.string_1 = "Goal";
         follow.float_1 = 5;
 
-        Run(rotate, scale, look, follow);
+        Run(rotate, scale, size, look, follow);
 
         Assert.Equal(90, turner.transform.eulerAngles.y, 3);
         Assert.Equal(Vector3.one * 2, grower.transform.localScale);
+        Assert.Equal(Vector3.one * 3, sized.transform.localScale);
         Near(Vector3.forward, watcher.transform.forward);
         Near(new Vector3(0, 0, 1), follower.transform.position);
     }

@@ -64,7 +64,8 @@ namespace Obvatia.ActionBox {
 				
 				if (gameObj.GetComponent<Animation>() != null && gameObj.GetComponent<Animation>().GetClip(action.animation.name) != null) {
 					if (!action.bool_2) {
-						if (action.string_3 == string.Empty) {
+						// Only the first step of an eased run rewinds, so the clip can advance.
+						if (action.string_3 == string.Empty && (action.duration == 0 || Time.time == iniTime)) {
 							// A negative speed plays backwards, so the clip starts from its end.
 							if (float_1 < 0) {
 								gameObj.GetComponent<Animation>()[action.animation.name].time = gameObj.GetComponent<Animation>()[action.animation.name].length;
