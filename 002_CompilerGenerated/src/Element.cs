@@ -49,6 +49,10 @@ public class Element : MonoBehaviour {
 	public virtual void OnDisable() {
 	}
 	
+	public virtual void OnDestroy() {
+		EasyTouch.On_SimpleTap -= OnSimpletap;
+	}
+	
 	public virtual void OnEnable() {
 		StartCoroutine(EnableButtons());
 	}

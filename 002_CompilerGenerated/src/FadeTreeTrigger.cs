@@ -9,6 +9,8 @@ public class FadeTreeTrigger : MonoBehaviour {
 	public float t;
 	public float fadeSpeed;
 	public float fadeMin;
+	// The last trigger event; a fade stops once the other one comes.
+	bool entered;
 	
 	public FadeTreeTrigger() {
 		t = 1.0f;
@@ -32,7 +34,8 @@ leavesMaterial.SetFloat("_Transparency", 1.0f);
 	public virtual IEnumerator OnTriggerEnter (Collider other) {
 		print ("ENTERED " + other.gameObject.name);
 		t = 1;
-		while (t > fadeMin) {
+		entered = true;
+		while (t > fadeMin && entered) {
 			t -= fadeSpeed;
 			leavesMaterial.SetFloat("_Transparency", t);
 			yield return null;
@@ -44,7 +47,8 @@ leavesMaterial.SetFloat("_Transparency", 1.0f);
 		leavesMaterial.color = Color.white;
 		// Restarts from 0 rather than from the faded value, then rises until it reaches 1.
 		t = 0;
-		while (t < 1) {
+		entered = false;
+		while (t < 1 && !entered) {
 			t += fadeSpeed;
 			leavesMaterial.SetFloat("_Transparency", t);
 			yield return null;

@@ -238,6 +238,7 @@ public partial class GameManager : MonoBehaviour
 			{
 				print ("today - CHECKING OBJECTIVE:" + objectives[i].objectiveName);
 				int objectiveMatchCount = 0;
+				bool[] objectiveElementMatched = new bool[objectives[i].objectiveElements.Length];
 				for(int j = 0; j < elementsInBinder.Length; j++)
 				{
 					if(elementsInBinder[j] == null)
@@ -250,14 +251,16 @@ public partial class GameManager : MonoBehaviour
 					{
 						print("today -\t\t\tChecking Objective Element:" + objectives[i].objectiveElements[q]);
 						
-						// Every pairing of binder element and objective entry with equal symbols
-						// counts once. A symbol repeated on either side adds one match per
-						// pairing.
-						if(elementsInBinder[j].elementSymbol == objectives[i].objectiveElements[q])
+						// Each binder element takes one objective entry with its symbol that no
+						// other binder element has taken, so a repeated symbol must be repeated
+						// on both sides.
+						if(!objectiveElementMatched[q] && elementsInBinder[j].elementSymbol == objectives[i].objectiveElements[q])
 						{
 							matchCount ++;
 							objectiveMatchCount++;
+							objectiveElementMatched[q] = true;
 							print("today -\t\t\tMATCH");
+							break;
 						}
 					}
 				}

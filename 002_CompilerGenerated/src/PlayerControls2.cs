@@ -303,13 +303,20 @@ public class PlayerControls2 : MonoBehaviour
 
             if (currentDrillTemperature < drillMaxRange)
                 currentDrillTemperature++;
+            // A block that is not drilled shows no effect.
             if (blockComponent.drillLevelReq > currentDrillLevel)
+            {
+                Destroy(effect);
                 yield break;
+            }
 
 
             //Prevent drilling when temp is too high. Although checking this in such a hacky manner is a poor substitute for proper flow control
             if (currentDrillTemperature >= drillMaxRange)
+            {
+                Destroy(effect);
                 yield break;
+            }
 
             // Reached only if the drill level is enough and heat is still under the cap after this
             // entry. With the cap of 50, a block entered at 49 heats to 50 and is not drilled.
@@ -351,6 +358,7 @@ public class PlayerControls2 : MonoBehaviour
                 // wait is 0.25 × 0.02 = 0.005 s per point.
                 yield return new WaitForSeconds(repairTime * Time.deltaTime);
                 currentDrillTemperature--;
+                Destroy(repairEffect_GO);
                 repairing = false;
             }
         }
@@ -364,7 +372,7 @@ public class PlayerControls2 : MonoBehaviour
     public void ResetPlayerToStartPosition()
     {
         lockInput = false;
-        this.gameObject.transform.position = playerInitialPosition;
+        this.gameObject.transform.localPosition = playerInitialPosition;
         characterPivot.transform.localEulerAngles = playerInitialRotation;
         StopMovementInputs();
         print("controls - reset player position");

@@ -39,6 +39,7 @@ public class PlayerForwardDetector : MonoBehaviour
         // shows the latest step.
         if (col.gameObject.tag == "Block")
         {
+            blockCollidedWith = (Block)col.gameObject.GetComponent(typeof(Block));
             collidingWithBlock = true;
         }
 
@@ -69,7 +70,7 @@ public class PlayerForwardDetector : MonoBehaviour
     {
         if (col.gameObject.tag == "Block")
         {
-            // Only the last block entered is kept, and Update reads its properties.
+            // Only the last block entered or still touched is kept, and Update reads its properties.
             blockCollidedWith = (Block)col.gameObject.GetComponent(typeof(Block));
             collidingWithBlock = true;
         }

@@ -296,8 +296,8 @@ public class SaveSystem : MonoBehaviour
 			tilePieceTransform = reader.Read<Transform> ();
 			yRotation = reader.Read<float> ();
 			// Tiles are matched to prefabs by exact name, using the trimmed name stored by Save.
-			// If no prefab matches, tilePiece keeps the previous iteration's object, or stays null
-			// on the first tile.
+			// A tile with no matching prefab is left out.
+			tilePiece = null;
 			for (var j = 0; j < uniquePrefabsArray.Length; j++) {
 
 				if (objectToInstance == uniquePrefabsArray [j].name) {
@@ -306,6 +306,10 @@ public class SaveSystem : MonoBehaviour
 
 					break;
 				}
+			}
+			if (tilePiece == null) {
+				GameObject.DestroyImmediate (tilePieceTransform.gameObject);
+				continue;
 			}
 			var transform = tilePiece.transform;
 			transform.eulerAngles = new Vector3 (transform.eulerAngles.x, yRotation,transform.eulerAngles.z);

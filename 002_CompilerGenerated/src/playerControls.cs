@@ -113,8 +113,9 @@ public class PlayerControls : MonoBehaviour
 			// Heat stops rising once it reaches drillMaxRange. In super mode, 999999 means it
 			// never caps in practice.
 			if (currentDrillTemperature < drillMaxRange) currentDrillTemperature++;
-			// Blocks that need a higher drill level than the current one are not drilled.
-			if (blockComponent.drillLevelReq > currentDrillLevel) yield break;
+			// Blocks that need a higher drill level than the current one are not drilled, and
+			// show no effect.
+			if (blockComponent.drillLevelReq > currentDrillLevel) { UnityEngine.Object.Destroy(effect); yield break; }
 			StartCoroutine_Auto(blockComponent.Drill());
 			yield return new WaitForSeconds(1);
 			UnityEngine.Object.Destroy(effect);
@@ -144,6 +145,7 @@ public class PlayerControls : MonoBehaviour
 			// 0.05 × 0.02 gives a 0.001 s wait, about one degree per physics step.
 			yield return new WaitForSeconds(repairTime * Time.deltaTime);
 			currentDrillTemperature--;
+			UnityEngine.Object.Destroy(repairEffect_GO);
 			repairing = false;
 		}
 	}
@@ -262,7 +264,7 @@ public class PlayerControls : MonoBehaviour
 	
 	public virtual void ResetPlayerToStartPosition()
 	{
-		this.gameObject.transform.position = playerInitialPosition;
+		this.gameObject.transform.localPosition = playerInitialPosition;
 		characterPivot.transform.localEulerAngles = playerInitialRotation;
 		isMoving = false;
 		movingAllowed = true;

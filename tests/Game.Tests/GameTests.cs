@@ -203,6 +203,8 @@ public class GameTests : IDisposable
     public void AtTheHeatCapTheDrillStopsAndTheThermometerPulsesAndTheRepairZoneCools()
     {
         PlayerControls2.drillMaxRange = 2;
+        var dust = new GameObject("Dust");
+        foreach (Transform piece in Any("3D Game World Objects").transform.Find("Reptile Map (Loaded Data)")) piece.GetComponent<Block>().destroyedEffect = dust;
         EnterWorld();
         Pad("MoveDown");
         BackToPlay();
@@ -223,6 +225,10 @@ public class GameTests : IDisposable
         Pad("MoveLeft");
         Engine.Frames(10);
         Assert.Equal(0, Player.currentDrillTemperature);
+        Engine.Frames(60);
+        // Neither the block left undrilled nor the cooling steps leave their effects behind.
+        Assert.Null(Engine.FindAny("Dust(Clone)"));
+        Assert.Null(Player.transform.Find("RepairEffect(Clone)"));
         // Facing west, the feeler reaches the tree beyond the zone, which fades.
         Assert.True(Any("Tree01").GetComponent<FadeTreeTrigger>().leavesMaterial.GetFloat("_Transparency") < 0.5f);
     }
@@ -230,6 +236,8 @@ public class GameTests : IDisposable
     [Fact]
     public void ALavaBlockOrAnEnemyKillsThePlayerWhoRestartsWithAPenalty()
     {
+        // The world root away from the origin: the player restarts on its own start tile.
+        Any("3D Game World Objects").transform.position = new Vector3(5, 0, 0);
         EnterWorld();
         Manager.currentScore = 1000;
         Pad("MoveLeft");
@@ -240,14 +248,14 @@ public class GameTests : IDisposable
         Assert.Equal(Color.white, Any("Eye").GetComponent<Renderer>().material.color);
         Assert.False(Any("DPad Controller").activeSelf);
         Engine.Frames(110);
-        Near(Vector3.zero, Player.transform.position);
+        Near(new Vector3(5, 0, 0), Player.transform.position);
         Assert.True(Manager.currentScore <= 900);
         int score = Manager.currentScore;
         Assert.Equal(Color.white, Any("Suit").GetComponent<Renderer>().material.color);
 
         // The enemy needs drill level 2 before it shows and can hurt.
         GameObject enemy = Any("Enemy01");
-        enemy.transform.position = Vector3.right;
+        enemy.transform.position = Player.transform.position + Vector3.right;
         Assert.False(enemy.GetComponent<BoxCollider>().enabled);
         Player.currentDrillLevel = 2;
         Any("Enemies").BroadcastMessage("DisableEnemies");
@@ -325,6 +333,11 @@ public class GameTests : IDisposable
         Assert.Equal(3, Manager.numberOfElementsInBinder);
         Call("Game Manager", "BindElements");
         Assert.StartsWith("The elements that you tried to combine are not on the list", Label("Text_GeneralInfo1").text);
+        // Two hydrogens are not water: each required element is matched once.
+        AddToBinder("Hydrogen");
+        AddToBinder("Hydrogen");
+        Call("Game Manager", "BindElements");
+        Assert.StartsWith("The elements that you tried to combine are not on the list", Label("Text_GeneralInfo1").text);
         AddToBinder("Hydrogen");
         Call("Game Manager", "ClearBinder");
         Assert.Equal(string.Empty, Any("Element01").transform.Find("Text_ElementSymbol").GetComponent<TextMeshProUGUI>().text);
@@ -395,6 +408,14 @@ public class GameTests : IDisposable
         Assert.True(Manager.objectives[0].objectiveCompleted);
         Assert.Equal(2, Player.currentDrillLevel);
         Assert.True(Tutor.ftue_completed);
+        Assert.Empty(Engine.Errors);
+
+        // A saved tile whose prefab is gone is left out, and the rest of the save still loads.
+        Any("3D Game World Objects").transform.Find("Reptile Map (Loaded Data)").Cast<Transform>().First(t => !t.GetComponent<Element>()).name = "Block_Gone";
+        Call("Game Manager", "Save");
+        Boot();
+        Assert.Equal(4, MapPieces);
+        Assert.Equal(2, Player.currentDrillLevel);
         Assert.Empty(Engine.Errors);
 
         Call("Game Manager", "ConfirmDeleteProfile");
