@@ -79,6 +79,10 @@ namespace RepTile
 		{
 			Guid id = GetID(tileObject.GetType(), tileObject.KeyByte);
 
+			// Resolved by name like GetDefinition, as the tileset is not serialized.
+			if (tileSet == null)
+				tileSet = Core.TileSets.GetTileSet(tileSetName);
+
 			if (tileSet.ContainsDefinition(tileObject.GetType(), id))
 				return true;
 			else
@@ -211,14 +215,17 @@ namespace RepTile
 
 			Guid referenceGuid;
 
+			if (tileSet == null)
+				tileSet = Core.TileSets.GetTileSet(tileSetName);
+
 			foreach (Type key in IDs.Keys)
 			{
 				foreach (byte key2 in IDs[key].hash.Keys)
 				{
 					referenceGuid = IDs[key].hash[key2];
 
-					// With no tileset loaded every byte counts as invalid, so dumping then would
-					// clear the whole map.
+					// With no tileset found by name every byte counts as invalid, so dumping then
+					// would clear the whole map.
 					if (tileSet == null || !tileSet.ContainsDefinition(key, referenceGuid))
 					{
 						if (!bytes.ContainsKey(key))

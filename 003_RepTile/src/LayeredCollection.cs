@@ -470,8 +470,8 @@ namespace RepTile
 					}
 					else
 					{
-						// Occupied cells are computed from the given cell, so this is correct when
-						// the call passes the tile's anchor cell.
+						// A multi-cell tile computes its cells from its own stored pivot, so any
+						// cell it covers may be given.
 						occupiedIndices = tileObject.GetOccupiedIndices(tileDefinition, cellIndex);
 
 						for ( int i = 0; i < occupiedIndices.Length; i++ )
@@ -766,11 +766,13 @@ namespace RepTile
 		/// <summary>
 		/// Serialized version, for decentralized usage. Use layerHash.
 		/// </summary>
+		[SerializeField]
 		private List<int> layerKeys = new List<int>();
 
 		/// <summary>
 		/// Serialized version, for decentralized usage. Use layerHash.
 		/// </summary>
+		[SerializeField]
 		private List<Layer> layerValues = new List<Layer>();
 
 		public Dictionary<int, Layer> LayerHash

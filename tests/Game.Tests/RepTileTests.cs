@@ -217,6 +217,17 @@ public class RepTileTests
         Assert.True(before == null);
         Assert.Equal("Cube(Clone)", after.name);
         Assert.False(Public.CellOccupied(map, new int3(2, 0, 0)));
+
+        // An id map without its tile set, as after loading, finds the set by name.
+        Map loaded = NewMap("Loaded");
+        PlaceCube(loaded, 0, 0, 0);
+        IDMap ids = loaded.layerCollection.idMap.GetCopy();
+        ids.tileSet = null;
+        TileObject tile = loaded.layerCollection.LayerList[0].tiles[new int3(0, 0, 0)];
+        ids.DumpInvalidBytes();
+        Assert.Equal(cube, ids.GetID(tile));
+        ids.tileSet = null;
+        Assert.True(ids.HasValidDefinition(tile));
     }
 
     [Fact]
