@@ -215,14 +215,15 @@ namespace RepTile
 
 			Guid referenceGuid;
 
-			if (tileSet == null)
-				tileSet = Core.TileSets.GetTileSet(tileSetName);
-
 			foreach (Type key in IDs.Keys)
 			{
 				foreach (byte key2 in IDs[key].hash.Keys)
 				{
 					referenceGuid = IDs[key].hash[key2];
+
+					// Resolved by name like GetDefinition, as the tileset is not serialized.
+					if (tileSet == null)
+						tileSet = Core.TileSets.GetTileSet(tileSetName);
 
 					// With no tileset found by name every byte counts as invalid, so dumping then
 					// would clear the whole map.
