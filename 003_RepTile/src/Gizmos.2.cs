@@ -180,7 +180,7 @@ namespace RepTile
                 }
 
                 var transformedAssistPlaneNormal = parentMatrix.MultiplyVector(assistPlaneNormal);
-                assistGridMesh = MeshUtility.AssistPlane.GetMesh(assistPlaneVerts, assistPlaneNormal, uvSize);
+                assistGridMesh = MeshUtility.AssistPlane.GetMesh(assistPlaneVerts, transformedAssistPlaneNormal, uvSize);
             }
 
             static void DoAssistGridRender()

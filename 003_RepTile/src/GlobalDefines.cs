@@ -306,11 +306,10 @@ namespace RepTile
 				int lowestFree = 0;
 				for(int i = 0; i < defaultNames.Count; i++)
 				{
-					// Walks the sorted numbers until the first gap; duplicates stop the walk
-					// early.
+					// Walks the sorted numbers until the first gap; duplicates are passed over.
 					if(defaultNames[i] == lowestFree)
 						lowestFree++;
-					else
+					else if(defaultNames[i] > lowestFree)
 						break;
 				} 
 				

@@ -1257,9 +1257,9 @@ namespace RepTile
 				static Vector2[] uv = new Vector2[] { lt, rt, lb, rb, lt, rt, lb, rb, lt, rt, lb, rb, lt, rt, lb, rb, lt, rt, lb, rb, lt, rt, lb, rb };
 				static Vector3[] normals = new Vector3[]{
 									Vector3.up,Vector3.up,Vector3.up,Vector3.up,
-									Vector3.forward,Vector3.forward,Vector3.forward,Vector3.forward,
+									Vector3.back,Vector3.back,Vector3.back,Vector3.back,
 									Vector3.right, Vector3.right, Vector3.right, Vector3.right,
-									Vector3.back, Vector3.back, Vector3.back, Vector3.back,
+									Vector3.forward, Vector3.forward, Vector3.forward, Vector3.forward,
 									Vector3.left, Vector3.left, Vector3.left, Vector3.left,
 									Vector3.down,Vector3.down,Vector3.down,Vector3.down
 				};
@@ -1727,11 +1727,12 @@ namespace RepTile
 				Vector3 scaleOffset = PrefabAnchor.GetScaleOffset((FlipMask)flipMask);
 				tileScaling = Vector3.Scale(tileScaling, scaleOffset);
 
-				Vector3 position = new Vector3(positionIndex.x * tileScaling.x, positionIndex.y * tileScaling.y, positionIndex.z * tileScaling.z);
+				// The cell and the pivot take the grid size unflipped; the flip only mirrors the mesh.
+				Vector3 position = new Vector3(positionIndex.x * gridSize.x, positionIndex.y * gridSize.y, positionIndex.z * gridSize.x);
 
 				Vector3 pivotOffset = PrefabAnchor.GetRotatedPivotOffset(anchor, rotationFlag, flipMask);
 
-				pivotOffset = Vector3.Scale(pivotOffset, tileScaling);
+				pivotOffset = Vector3.Scale(pivotOffset, new Vector3(gridSize.x, gridSize.y, gridSize.x));
 
 				position += pivotOffset;
 
@@ -1881,6 +1882,9 @@ namespace RepTile
 					MeshInfo meshInfo = GetMeshDuplicate(mF.sharedMesh);
 					meshList.Add(meshInfo);
 				}
+				// The children's meshes come back in world space already, so only this transform's own
+				// mesh is converted below.
+				int ownMeshCount = meshList.Count;
 
 				for (int i = 0; i < transform.childCount; i++)
 				{
@@ -1889,7 +1893,7 @@ namespace RepTile
 				}
 
 				//convert to world space
-				for (int index = 0; index < meshList.Count; index++)
+				for (int index = 0; index < ownMeshCount; index++)
 				{
 					for (int i = 0; i < meshList[index].verts.Length; i++)
 					{
@@ -1987,7 +1991,7 @@ namespace RepTile
 				Vector3 tileScaling = new Vector3(gridSize.x, gridSize.y, gridSize.x);
 				Vector3 position = Utility.IndexToVector(index, gridSize);
 				Vector3 anchorOffset = PrefabAnchor.GetRotatedPivotOffset(anchor, rotationFlag, flipMask);
-				position += anchorOffset;
+				position += Vector3.Scale(anchorOffset, tileScaling);
 
 				subObject.transform.rotation = Quaternion.Euler(new Vector3(0, rotationFlag * 90, 0));
 				subObject.transform.position = position;

@@ -243,19 +243,48 @@ public class RepTileTests
     [Fact]
     public void MeshesAreBuiltForCursorsTilesAndTheGridAndDrawnThroughTheEngine()
     {
-        Map map = NewMap();
+        Map map = NewMap("Meshes");
         var box = new RepTile.Bounds(0, 1, 0, 2, 0, 3);
 
         Mesh cubeMesh = Utility.MeshUtility.Cube.GetMeshInstance(box);
         Assert.Equal(24, cubeMesh.vertices.Length);
         Assert.Equal(36, cubeMesh.triangles.Length);
         Assert.Equal(24, cubeMesh.tangents.Length);
+        // Every face's normal points the way its triangles wind.
+        Vector3[] v = cubeMesh.vertices;
+        int[] tri = cubeMesh.triangles;
+        for (int t = 0; t < tri.Length; t += 3)
+            Near(cubeMesh.normals[tri[t]], Vector3.Cross(v[tri[t + 1]] - v[tri[t]], v[tri[t + 2]] - v[tri[t]]).normalized);
         Assert.True(Utility.MeshUtility.SlicedCube.GetMesh(box).vertices.Length > 24);
         Assert.Equal(4, Utility.MeshUtility.SimplePlane.GetMesh(new Vector2(2, 2)).vertices.Length);
 
         Mesh tileMesh = Utility.PrefabUtility.GetTileMesh(((MonoTile)monoAsset.definitions[cube]).Prefab, new Vector2(2, 1));
         Assert.Equal(24, tileMesh.vertices.Length);
         Assert.Equal(2f, tileMesh.vertices.Max(v => v.x), 4);
+
+        // A mesh two levels down sits where its transforms put it, once.
+        var nested = new GameObject("Nested");
+        var inner = new GameObject("Inner");
+        inner.transform.parent = nested.transform;
+        inner.transform.localPosition = Vector3.right;
+        var leaf = Prefab("Leaf");
+        leaf.transform.parent = inner.transform;
+        leaf.transform.localPosition = Vector3.up;
+        Vector3[] leafMesh = Utility.PrefabUtility.GetTileMesh(nested, Vector2.one).vertices;
+        Near(new Vector3(1, 1, 0), new Vector3(leafMesh.Min(p => p.x), leafMesh.Min(p => p.y), leafMesh.Min(p => p.z)));
+
+        // A centred tile flipped on x keeps its mesh in its own cell.
+        var centred = new GameObject("Centred", typeof(MeshFilter), typeof(MeshRenderer));
+        centred.GetComponent<MeshFilter>().sharedMesh = Utility.MeshUtility.Cube.GetMeshInstance(new RepTile.Bounds(-0.5f, 0.5f, 0, 1, -0.5f, 0.5f));
+        Vector3[] flipped = Utility.PrefabUtility.GetTileMesh(centred, Vector2.one, new PrefabAnchor(), new int3(2, 0, 0), 0, 1).vertices;
+        Assert.Equal(new[] { 2f, 3f }, new[] { flipped.Min(p => p.x), flipped.Max(p => p.x) });
+
+        // A group preview puts each tile's copy at its anchor on cells of the grid's size.
+        var group = new LayeredTileObjectCollection { idMap = map.layerCollection.idMap };
+        group.AddLayer(0, "Group");
+        group.AddTile(0, new int3(1, 0, 0), new MonoTileObject(0, 0) { KeyByte = group.idMap.TryMapNewID(typeof(MonoTileObject), cube) });
+        GameObject preview = Utility.PrefabUtility.GetGroupPreviewObject(new TileGroup(group, new IndexBounds(new int3(1, 0, 0), new int3(1, 0, 0))), new Vector2(2, 1));
+        Near(new Vector3(3, 0, 1), preview.transform.GetChild(0).position);
 
         // A corner-anchored tile turned a quarter keeps its mesh inside its own cell.
         var cornerTile = (MonoTile)monoAsset.definitions[cube];
