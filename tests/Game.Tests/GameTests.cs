@@ -41,7 +41,8 @@ public class GameTests : IDisposable
     static GameObject Panel(string name) => Front.panels.First(p => p.name == name);
     static string[] Open => Front.panels.Where(p => p.activeInHierarchy).Select(p => p.name).ToArray();
     static TextMeshProUGUI Label(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>();
-    static int MapPieces => Any("3D Game World Objects").transform.Find("Reptile Map (Loaded Data)").childCount;
+    static Transform LoadedMap => Any("3D Game World Objects").transform.Find("Reptile Map (Loaded Data)");
+    static int MapPieces => LoadedMap.childCount;
 
     static void Call(string target, string method, params object[] args)
     {
@@ -204,7 +205,7 @@ public class GameTests : IDisposable
     {
         PlayerControls2.drillMaxRange = 2;
         var dust = new GameObject("Dust");
-        foreach (Transform piece in Any("3D Game World Objects").transform.Find("Reptile Map (Loaded Data)")) piece.GetComponent<Block>().destroyedEffect = dust;
+        foreach (Transform piece in LoadedMap) piece.GetComponent<Block>().destroyedEffect = dust;
         EnterWorld();
         Pad("MoveDown");
         BackToPlay();
@@ -411,7 +412,7 @@ public class GameTests : IDisposable
         Assert.Empty(Engine.Errors);
 
         // A saved tile whose prefab is gone is left out, and the rest of the save still loads.
-        Any("3D Game World Objects").transform.Find("Reptile Map (Loaded Data)").Cast<Transform>().First(t => !t.GetComponent<Element>()).name = "Block_Gone";
+        LoadedMap.Cast<Transform>().First(t => !t.GetComponent<Element>()).name = "Block_Gone";
         Call("Game Manager", "Save");
         Boot();
         Assert.Equal(4, MapPieces);
