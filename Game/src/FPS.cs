@@ -28,9 +28,9 @@ public class FPS : MonoBehaviour
         this.frames++;
         // Also fires when timeleft goes below zero, because one frame's deltaTime can overshoot
         // the interval.
-        if (!(this.timeleft > 0f))
+        if (this.timeleft <= 0f)
         {
-            this.counter.text = "FPS: " + (this.accum / ((float) this.frames)).ToString("f2");
+            this.counter.text = "FPS: " + (this.accum / this.frames).ToString("f2");
             this.timeleft = this.updateInterval;
             this.accum = 0f;
             this.frames = 0;

@@ -1,7 +1,8 @@
 using System;
+using UnityEngine;
 
 [System.Serializable]
-public class GridMove : UnityEngine.MonoBehaviour
+public class GridMove : MonoBehaviour
 {
 
     public float walkSpeed;
@@ -16,7 +17,7 @@ public class GridMove : UnityEngine.MonoBehaviour
 
     public bool correctDiagonalSpeed;
 
-    private UnityEngine.Vector2 input;
+    private Vector2 input;
 
     public GridMove()
     {
@@ -25,45 +26,41 @@ public class GridMove : UnityEngine.MonoBehaviour
         gridSize = 1;
         gridOrientation = Orientation.Horizontal;
         correctDiagonalSpeed = true;
-        input = UnityEngine.Vector2.zero;
+        input = Vector2.zero;
     }
 
     public virtual System.Collections.IEnumerator Start()
     {
-        UnityEngine.MonoBehaviour.print((object)"today - started grid move!!");
-        UnityEngine.Transform myTransform = ((UnityEngine.Component)this).transform;
-        UnityEngine.Vector3 startPosition;
-        startPosition = default(UnityEngine.Vector3);
-        UnityEngine.Vector3 endPosition;
-        endPosition = default(UnityEngine.Vector3);
-        float t;
-        t = default(float);
-        float tx;
-        tx = default(float);
+        print("today - started grid move!!");
+        Transform myTransform = transform;
+        Vector3 startPosition = default(Vector3);
+        Vector3 endPosition = default(Vector3);
+        float t = 0;
+        float tx = 0;
         float moveSpeed = walkSpeed;
         for (; ; )
         {
-            while (input == UnityEngine.Vector2.zero)
+            while (input == Vector2.zero)
             {
                 GetAxes();
                 tx = 0;
                 yield return null;
             }
-            ((UnityEngine.Component)this).transform.forward = UnityEngine.Vector3.Normalize(new UnityEngine.Vector3(UnityEngine.Input.GetAxis("Horizontal"), (float)0, UnityEngine.Input.GetAxis("Vertical")));
+            transform.forward = Vector3.Normalize(new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical")));
             startPosition = myTransform.position;
             // The target is the current position rounded to the grid plus one gridSize step along
             // the sign of each input axis. With x = 2.97, input.x = 0.4 and gridSize 1, the target
             // x is 3 + 1 = 4. Horizontal grids move on X and Z with y forced to 0; otherwise they
             // move on X and Y with z forced to 0.
-            endPosition = gridOrientation != Orientation.Horizontal ? new UnityEngine.Vector3(UnityEngine.Mathf.Round(myTransform.position.x), UnityEngine.Mathf.Round(myTransform.position.y), (float)0) + new UnityEngine.Vector3(System.Math.Sign(input.x) * gridSize, System.Math.Sign(input.y) * gridSize, (float)0) : new UnityEngine.Vector3(UnityEngine.Mathf.Round(myTransform.position.x), 0, UnityEngine.Mathf.Round(myTransform.position.z)) + new UnityEngine.Vector3(System.Math.Sign(input.x) * gridSize, (float)0, System.Math.Sign(input.y) * gridSize);
+            endPosition = gridOrientation != Orientation.Horizontal ? new Vector3(Mathf.Round(myTransform.position.x), Mathf.Round(myTransform.position.y), 0) + new Vector3(System.Math.Sign(input.x) * gridSize, System.Math.Sign(input.y) * gridSize, 0) : new Vector3(Mathf.Round(myTransform.position.x), 0, Mathf.Round(myTransform.position.z)) + new Vector3(System.Math.Sign(input.x) * gridSize, 0, System.Math.Sign(input.y) * gridSize);
             t = tx;
             while (t < 1f)
             {
                 moveSpeed = walkSpeed;
                 // A diagonal step is √2 times longer, so progress is scaled by about 0.7071 to
                 // keep the travel speed the same as a straight step.
-                t += UnityEngine.Time.deltaTime * (moveSpeed / gridSize) * (!(correctDiagonalSpeed && input.x != 0 && input.y != 0) ? 1f : 0.7071f);
-                myTransform.position = UnityEngine.Vector3.Lerp(startPosition, endPosition, t);
+                t += Time.deltaTime * (moveSpeed / gridSize) * (correctDiagonalSpeed && input.x != 0 && input.y != 0 ? 0.7071f : 1f);
+                myTransform.position = Vector3.Lerp(startPosition, endPosition, t);
                 yield return null;
             }
             // The overshoot past t = 1 carries into the next step, so held input moves without
@@ -75,12 +72,12 @@ public class GridMove : UnityEngine.MonoBehaviour
     
     public virtual void GetAxes()
     {
-        UnityEngine.MonoBehaviour.print((object)"today - axes got");
-        input = new UnityEngine.Vector2(UnityEngine.Input.GetAxis("Horizontal"), UnityEngine.Input.GetAxis("Vertical"));
+        print("today - axes got");
+        input = new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
         if (allowDiagonals) return;
         // Without diagonals, only the larger axis is kept. On a tie, vertical wins because input.x
         // is zeroed.
-        if (!(UnityEngine.Mathf.Abs(input.x) <= UnityEngine.Mathf.Abs(input.y))) input.y = 0; else input.x = 0;
+        if (Mathf.Abs(input.x) > Mathf.Abs(input.y)) input.y = 0; else input.x = 0;
     }
 
 }

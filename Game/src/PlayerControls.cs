@@ -73,7 +73,7 @@ public class PlayerControls : MonoBehaviour
 	{
 		// This rewrites the text every frame. The display is ten times the stored value, so 3
 		// shows as "30°C".
-		if ((bool)myTempText) myTempText.text = 10 * currentDrillTemperature + "°C";
+		if (myTempText) myTempText.text = 10 * currentDrillTemperature + "°C";
 	}
 	
 	public virtual void ToggleSuperMode()
@@ -104,21 +104,21 @@ public class PlayerControls : MonoBehaviour
 	
 	public virtual IEnumerator OnTriggerEnter(Collider col)
 	{
-		GameObject effect = default(GameObject);
+		GameObject effect = null;
 		if (col.gameObject.tag == "Block")
 		{
 			blockComponent = (Block)col.gameObject.GetComponent(typeof(Block));
-			if ((bool)blockComponent.destroyedEffect) effect = (GameObject)UnityEngine.Object.Instantiate(blockComponent.destroyedEffect, col.gameObject.transform.position, Quaternion.identity);
+			if (blockComponent.destroyedEffect) effect = (GameObject)Instantiate(blockComponent.destroyedEffect, col.gameObject.transform.position, Quaternion.identity);
 			// Heat rises before the level check, so blocks too hard to drill still heat the drill.
 			// Heat stops rising once it reaches drillMaxRange. In super mode, 999999 means it
 			// never caps in practice.
 			if (currentDrillTemperature < drillMaxRange) currentDrillTemperature++;
 			// Blocks that need a higher drill level than the current one are not drilled, and
 			// show no effect.
-			if (blockComponent.drillLevelReq > currentDrillLevel) { UnityEngine.Object.Destroy(effect); yield break; }
+			if (blockComponent.drillLevelReq > currentDrillLevel) { Destroy(effect); yield break; }
 			StartCoroutine_Auto(blockComponent.Drill());
 			yield return new WaitForSeconds(1);
-			UnityEngine.Object.Destroy(effect);
+			Destroy(effect);
 		}
 	}
 	
@@ -127,7 +127,7 @@ public class PlayerControls : MonoBehaviour
 		// This is cleared on leaving any trigger, not only the lab.
 		inLab = false;
 		// Leaving the zone clears the flag, so the next stay in a zone can start cooling again.
-		if ((bool)col && col.gameObject.tag == "Repair Zone") repairing = false;
+		if (col && col.gameObject.tag == "Repair Zone") repairing = false;
 	}
 	
 	public virtual IEnumerator OnTriggerStay(Collider col)
@@ -135,9 +135,9 @@ public class PlayerControls : MonoBehaviour
 		// Return early while a cooling step is pending, so overlapping stay events do not cool
 		// twice.
 		if (repairing) yield break;
-		if ((bool)col && col.gameObject.tag == "Repair Zone" && currentDrillTemperature > 0)
+		if (col && col.gameObject.tag == "Repair Zone" && currentDrillTemperature > 0)
 		{
-			GameObject repairEffect_GO = (GameObject)UnityEngine.Object.Instantiate(repairEffect, this.gameObject.transform.position, Quaternion.identity);
+			GameObject repairEffect_GO = (GameObject)Instantiate(repairEffect, this.gameObject.transform.position, Quaternion.identity);
 			repairEffect_GO.transform.parent = this.gameObject.transform;
 			repairing = true;
 			// Each stay event starts a new coroutine, so the repairing flag above lets only one
@@ -145,7 +145,7 @@ public class PlayerControls : MonoBehaviour
 			// 0.05 × 0.02 gives a 0.001 s wait, about one degree per physics step.
 			yield return new WaitForSeconds(repairTime * Time.deltaTime);
 			currentDrillTemperature--;
-			UnityEngine.Object.Destroy(repairEffect_GO);
+			Destroy(repairEffect_GO);
 			repairing = false;
 		}
 	}

@@ -22,13 +22,11 @@ namespace CompilerGenerated
         /// </summary>
         public void Invoke(object obj)
         {
-            GameObjectAction action = this.handler;
-            object obj2 = obj;
             if (!(obj is GameObject))
             {
-                obj2 = RuntimeServices.Coerce(obj2, typeof(GameObject));
+                obj = RuntimeServices.Coerce(obj, typeof(GameObject));
             }
-            action((GameObject) obj2);
+            this.handler((GameObject) obj);
         }
 
         /// <summary>
@@ -57,13 +55,11 @@ namespace CompilerGenerated
         /// </summary>
         public void Invoke(object obj)
         {
-            GameObjectCallback callback = this.handler;
-            object obj2 = obj;
             if (!(obj is GameObject))
             {
-                obj2 = RuntimeServices.Coerce(obj2, typeof(GameObject));
+                obj = RuntimeServices.Coerce(obj, typeof(GameObject));
             }
-            callback((GameObject) obj2);
+            this.handler((GameObject) obj);
         }
 
         public static Action<object> Adapt(GameObjectCallback from)
