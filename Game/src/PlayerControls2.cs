@@ -297,7 +297,7 @@ public class PlayerControls2 : MonoBehaviour
         if (col.gameObject.tag == "Block")
         {
             blockComponent = (Block)col.gameObject.GetComponent(typeof(Block));
-            GameObject effect = default(GameObject);
+            GameObject effect = null;
             if (blockComponent.destroyedEffect)
                 effect = (GameObject)Instantiate(blockComponent.destroyedEffect, col.gameObject.transform.position, Quaternion.identity);
 
@@ -383,17 +383,14 @@ public class PlayerControls2 : MonoBehaviour
         GameObject player = GameObject.Find("Albert01_Body");
         if (player)
         {
-            Transform child = default(Transform);
-            Material matToChange = default(Material);
-            foreach (Transform child_loopVar in player.transform)
+            foreach (Transform child in player.transform)
             {
-                child = child_loopVar;
                 // The Eye keeps its colour, as in the death effect.
                 if (child.name == "Eye")
                 {
                     continue;
                 }
-                matToChange = ((Renderer)child.GetComponent<Renderer>()).material;
+                Material matToChange = child.GetComponent<Renderer>().material;
                 if (matToChange)
                     matToChange.color = Color.white;
             }

@@ -98,7 +98,7 @@ public class PlayerForwardDetector : MonoBehaviour
         if (enteringLab)
         {
             myPlayerControls.movingAllowed = false;
-            print(("today -Lab entry collide 2"));
+            print("today -Lab entry collide 2");
             enteringLab = false;
             myPlayerControls.moving = false;
             myPlayerControls.frontEndManager.FocusOnPanel (myPlayerControls.frontEndManager.panels[1]);
